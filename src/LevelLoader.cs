@@ -6,6 +6,9 @@ public class LevelLoader : MonoBehaviour
 {
 	public GameObject Lockscreen;
 
+	// The level service's address; the host may point it elsewhere.
+	public static string ServiceUrl = "http://levels.example/leveleditorservice/service.php?";
+
 	public void Start()
 	{
 		StartCoroutine(LoadLevels());
@@ -17,7 +20,7 @@ public class LevelLoader : MonoBehaviour
 		Lockscreen.SetActive(true);
 		Debug.Log("Start loading...");
 
-		string url = "http://levels.example/leveleditorservice/service.php?";
+		string url = ServiceUrl;
 		Dictionary<string, object> pars = new Dictionary<string, object>();
 		pars.Add("m", "GET_BUILD_LEVELS_DATA");
 		var www = new WWW(url, HttpRequestMaster.CreateWWWForm(pars));
@@ -58,6 +61,7 @@ public class LevelLoader : MonoBehaviour
 		stages.Add(GetStage(dirs, levels, "Stage 3"));
 
 		GameData.Game.Stages = stages.ToArray();
+		EditorScreen.Levels = levels;
 
 		UpdateStageInfo(GameData.Game.Stages);
 		GameData.Game.LoadPrefs();
