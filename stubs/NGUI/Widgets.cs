@@ -58,6 +58,7 @@ public class UIButton : MonoBehaviour
 }
 
 /// <summary>
+/// onChange runs only once the toggle has started, as values set before that are its starting state.
 /// A click flips the value; in a group (group above 0) it only turns on, and turns off the others of the group beside it.
 /// </summary>
 public class UIToggle : MonoBehaviour
@@ -87,7 +88,10 @@ public class UIToggle : MonoBehaviour
 					}
 				}
 			}
-			EventDelegate.Execute(onChange);
+			if (Started)
+			{
+				EventDelegate.Execute(onChange);
+			}
 		}
 	}
 

@@ -113,16 +113,13 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// The object whose name or path ends with path: an active one first, else an inactive one.
+		/// </summary>
 		public static GameObject Find(string path)
 		{
-			foreach (GameObject go in All)
-			{
-				if (go.activeInHierarchy && ("/" + go.Path()).EndsWith("/" + path))
-				{
-					return go;
-				}
-			}
-			return null;
+			List<GameObject> found = All.FindAll(go => ("/" + go.Path()).EndsWith("/" + path));
+			return found.Find(go => go.activeInHierarchy) ?? (found.Count > 0 ? found[0] : null);
 		}
 
 		private string Path()
@@ -409,9 +406,14 @@ namespace UnityEngine
 			Call(c, on ? "OnEnable" : "OnDisable");
 		}
 
-		// Sends the activation or deactivation messages through a hierarchy whose state changed.
+		// Sends the activation or deactivation messages through a hierarchy whose state changed: on
+		// activation every Awake due in it runs before the first OnEnable.
 		internal static void Walk(GameObject go, bool on)
 		{
+			if (on)
+			{
+				Awaken(go);
+			}
 			foreach (Component c in go.Components.ToArray())
 			{
 				if (go.activeInHierarchy != on)
@@ -432,6 +434,25 @@ namespace UnityEngine
 				if (child.gameObject.activeSelf && go.activeInHierarchy == on)
 				{
 					Walk(child.gameObject, on);
+				}
+			}
+		}
+
+		private static void Awaken(GameObject go)
+		{
+			foreach (Component c in go.Components.ToArray())
+			{
+				if (!c.Awoken)
+				{
+					c.Awoken = true;
+					Call(c, "Awake");
+				}
+			}
+			foreach (Transform child in go.transform.Children.ToArray())
+			{
+				if (child.gameObject.activeSelf)
+				{
+					Awaken(child.gameObject);
 				}
 			}
 		}
