@@ -80,7 +80,6 @@ public class Engine : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		GoogleAnalyticsV4.instance.StartSession();
-		InitAds();
 		// "rate" counts launches until the rating prompt: starts at 3 and drops each launch; 0
 		// shows the prompt, negative values (-1 no, -2 rated) never decrement.
 		_rateSkip = PlayerPrefs.GetInt("rate", 3);
@@ -93,6 +92,7 @@ public class Engine : MonoBehaviour
 		_gameStart++;
 		PlayerPrefs.SetInt("gamestart", _gameStart);
 		PlayerPrefs.Save();
+		InitAds();
 	}
 
 	public void OnDestroy()

@@ -1,0 +1,111 @@
+using UnityEngine;
+using Xunit;
+using static Launch;
+
+public class JobTests
+{
+	[Fact]
+	public void PlayLevelBySwipes()
+	{
+		Start();
+		Open();
+		string before = Run("show");
+		string moved = Swipe(1, 0) + Run("show");
+		Assert.Contains("steps: 0, target: 10", before);
+		Assert.Contains("steps: 1, target: 10", moved);
+		Assert.Contains("Sound: PlayerMove", moved);
+	}
+
+	[Fact]
+	public void VictorySavesProgressAndGoesOn()
+	{
+		Start();
+		Open();
+		string won = Solve() + Run("wait 1", "show");
+		Assert.Contains("screen: Victory", won);
+		Assert.Contains("Level: Level 1", won);
+		Assert.Contains("Steps: Steps: 10", won);
+		Assert.Contains("\"Star\":1", PlayerPrefs.GetString("lp"));
+		string shared = Run("send Share OnClick", "show");
+		Assert.Contains("ShareStars: 1 star", shared);
+		Assert.Contains("ShareStage: I have reached stage 1, join me!", shared);
+		Run("send Next OnClick", "wait 2");
+		Assert.Equal(2, Battle.Level.Id);
+	}
+
+	[Fact]
+	public void LaunchCountLeadsToRatingPrompt()
+	{
+		Start();
+		Start(true);
+		Start(true);
+		Assert.Equal(3, PlayerPrefs.GetInt("gamestart"));
+		Assert.Equal(0, PlayerPrefs.GetInt("rate"));
+		Assert.True(Engine.ShowInterstitial());
+		Assert.Contains("windows: RateProposelWindow", Run("show"));
+		Run("send Later OnClick");
+		Assert.Equal(3, PlayerPrefs.GetInt("rate"));
+		Assert.DoesNotContain("windows", Run("show"));
+	}
+
+	[Fact]
+	public void InterstitialShowsAfterAWinOnceTheGracePeriodIsOver()
+	{
+		Start();
+		PlayerPrefs.SetInt("gamestart", 5);
+		PlayerPrefs.SetInt("rate", -1);
+		PlayerPrefs.Save();
+		Start(true);
+		Open();
+		string won = Solve();
+		Assert.Contains("Unity Ads: defaultZone shown", won);
+		Assert.Contains("AdMob interstitial shown", won);
+		Assert.False(Engine.ShowInterstitial());
+	}
+
+	[Fact]
+	public void RewardedVideoRefillsUndoCharges()
+	{
+		Start();
+		Open();
+		Battle.Instance.BackCharge.Value = 0;
+		string offered = Swipe(1, 0) + Run("send Back OnClick", "show");
+		Assert.Contains("windows: ChargeProposelWindow", offered);
+		string watched = Run("send Watch OnClick", "show");
+		Assert.Contains("Unity Ads: rewardedVideoZone shown", watched);
+		Assert.Contains("undo charges: 21", watched);
+		Assert.Contains("steps: 1", watched);
+	}
+
+	[Fact]
+	public void StoreLinksAndNoAdsPopup()
+	{
+		Start();
+		Assert.Contains("Open URL: market://details?id=bundle.full", Run("send NoAds OnClick"));
+		string popup = Run("screen Settings", "send NoAds OnClick", "show");
+		Assert.Contains("windows: FullProposelWindow", popup);
+		Assert.Contains("Open URL: market://details?id=bundle.full", Run("send Buy OnClick"));
+		Assert.Contains("Open URL: market://details?id=bundle.lite", Run("send Rate OnClick"));
+	}
+
+	[Fact]
+	public void StageMapShowsStarsLocksAndStages()
+	{
+		Start();
+		PlayerPrefs.SetString("lp", "{\"1\":{\"Star\":1,\"Steps\":10,\"BestSteps\":0},\"2\":{\"Star\":0,\"Steps\":30,\"BestSteps\":0}}");
+		Start(true);
+		string map = Run("send Play OnClick", "show");
+		Assert.Contains("Title: Stage 1", map);
+		Assert.Contains("Stars: 1", map);
+		Assert.Contains("levels: 1* 2o 3 4x 5x", map);
+		Assert.Contains("0_0: animating", Run("send StageScreen DragStars", "show"));
+		string locked = Run("send StageScreen OnPress true", "send StageScreen OnDrag -150,0", "wait 0.5", "show");
+		Assert.Contains("PopupStars: 1", locked);
+		Assert.Contains("PopupMaxStars: 25", locked);
+		Assert.DoesNotContain("levels: 1", locked);
+		string soon = Run("send StageScreen OnPress true", "send StageScreen OnDrag -150,0", "wait 0.5", "show");
+		Assert.Contains("Title: Stage 3", soon);
+		Assert.Contains("SoonText: Soon", soon);
+		Assert.Equal(2, PlayerPrefs.GetInt("stage_index"));
+	}
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One launch of the game through the example's scene, with the statics a new process would have.
+/// </summary>
+public static class Launch
+{
+	static GameObject _root;
+
+	public static void Start(bool keepPrefs = false, string service = "http://127.0.0.1:9/")
+	{
+		if (_root != null)
+		{
+			UnityEngine.Object.Destroy(_root);
+			Time.Run(0);
+		}
+		PlayerPrefs.Path = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
+		if (!keepPrefs)
+		{
+			PlayerPrefs.DeleteAll();
+		}
+		GameData.Game.Stages = null;
+		Battle.Level = null;
+		Battle.EditorMode = Battle.LoadMode = false;
+		Battle.EditorUI = true;
+		Battle.TargetWidth = Battle.TargetHeight = 3;
+		Battle.Complexity = 1;
+		LevelData.Selected = null;
+		EditorScreen.Levels = new List<LevelData>();
+		SortToggleCtrl.CurrentSort = null;
+		typeof(Engine).GetField("_nextVideo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Application.platform = RuntimePlatform.Android;
+		LevelLoader.ServiceUrl = service;
+		UnityEngine.Random.InitState(5);
+		_root = Scene.Build();
+		Time.Run(0.1f);
+	}
+
+	/// <summary>
+	/// Runs the example's commands; returns all they printed.
+	/// </summary>
+	public static string Run(params string[] commands)
+	{
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			foreach (string command in commands)
+			{
+				output.Write(Program.Command(command));
+			}
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return output.ToString();
+	}
+
+	public static string Swipe(int dx, int dy)
+	{
+		return Run("send Input OnPress true", "send Input OnDrag " + dx * 60 + "," + dy * 60, "wait 0.4");
+	}
+
+	/// <summary>
+	/// Opens a level of the stage map and waits for its tiles to show.
+	/// </summary>
+	public static string Open(string box = "0_0")
+	{
+		return Run("send Play OnClick", "send " + box + " OnClick", "wait 2");
+	}
+
+	/// <summary>
+	/// Walks the level's solution with swipes, then waits for the victory check.
+	/// </summary>
+	public static string Solve()
+	{
+		string output = "";
+		foreach (Box target in Battle.Instance.LevelPath.ToArray())
+		{
+			output += Swipe(target.x - Battle.Instance.Player.CurrentBox.x, target.y - Battle.Instance.Player.CurrentBox.y);
+		}
+		return output + Run("wait 1");
+	}
+
+	public static GameData.Level Level(int width, int height, int start, int[] colors, int[] arrows = null, int reverseStart = -1)
+	{
+		return new GameData.Level { Width = width, Height = height, StartBox = start, Colors = colors, MoveBoxes = arrows ?? new int[0], Path = new int[0], ReversePath = new int[0], ReverseStartBox = reverseStart };
+	}
+
+	public static string Play(GameData.Level level)
+	{
+		Battle.Level = level;
+		Battle.LoadMode = true;
+		return Run("screen GameScreen", "wait 2");
+	}
+}
