@@ -93,8 +93,8 @@ public static class Scene
 		engine.PushwooshProject = "push-project";
 
 		ASound sound = Add<ASound>("ASound", r);
-		sound.MusicSource = Add<AudioSource>("Music", sound.transform);
-		sound.EffectSource = Add<AudioSource>("Effects", sound.transform);
+		sound.MusicSource = Add<AudioSource>("MusicSource", sound.transform);
+		sound.EffectSource = Add<AudioSource>("EffectSource", sound.transform);
 		sound.Clips = new AudioClip[] { new AudioClip { name = "PlayerMove" }, new AudioClip { name = "Win" }, new AudioClip { name = "Click" } };
 
 		GameObject prefabs = Node("Prefabs", r, false);
@@ -221,9 +221,9 @@ public static class Scene
 
 		// Level screen
 		EditorScreen editor = Screen<EditorScreen>("LevelScreen", ui);
-		editor.WidthInput = Number("Width", editor.transform, 3, 2, 8);
-		editor.HeightInput = Number("Height", editor.transform, 3, 2, 8);
-		editor.ComplexityInput = Number("Complexity", editor.transform, 1, 1, 3);
+		editor.WidthInput = Number("WidthInput", editor.transform, 3, 2, 8);
+		editor.HeightInput = Number("HeightInput", editor.transform, 3, 2, 8);
+		editor.ComplexityInput = Number("ComplexityInput", editor.transform, 1, 1, 3);
 		foreach (string field in new string[] { "Id", "Width", "Height", "YourStars", "YourComplexity" })
 		{
 			SortToggleCtrl sort = Add<SortToggleCtrl>(field, editor.transform);

@@ -525,7 +525,7 @@ public class Battle : MonoBehaviour
 	IEnumerator GenerateShow(int step)
 	{
 		int abort = 0;
-		while (step-- >= 0)
+		while (step-- > 0)
 		{
 			abort++;
 

@@ -108,4 +108,92 @@ public class JobTests
 		Assert.Contains("SoonText: Soon", soon);
 		Assert.Equal(2, PlayerPrefs.GetInt("stage_index"));
 	}
+
+	[Fact]
+	public void UndoSpendsChargesKeptBetweenLaunches()
+	{
+		Start();
+		Open();
+		string before = Run("show");
+		string undone = Swipe(1, 0) + Run("send Back OnClick", "show");
+		Assert.Equal(before.Replace("undo charges: 21", "undo charges: 20"), undone.Substring(undone.IndexOf("screen:")));
+		Start(true);
+		Assert.Contains("undo charges: 20", Open() + Run("show"));
+	}
+
+	[Fact]
+	public void ResetRestoresTheBoard()
+	{
+		Start();
+		Open();
+		string before = Run("show");
+		string reset = Swipe(1, 0) + Run("send Reset OnClick", "wait 2", "show");
+		Assert.Contains("Analytics: Level / Reset / Level: 1", reset);
+		Assert.EndsWith(before, reset);
+	}
+
+	[Fact]
+	public void HelpReplaysTheSolution()
+	{
+		Start();
+		Open();
+		string before = Run("show");
+		Assert.Contains("windows: HelpProposelWindow", Run("send Help OnClick", "show"));
+		Run("send Watch OnClick", "wait 2");
+		Assert.True(Battle.Instance.IsPlayPath);
+		Assert.True(Battle.Instance.Player.Step > 2);
+		string replayed = Run("wait 10", "show");
+		Assert.False(Battle.Instance.IsPlayPath);
+		Assert.EndsWith(before, replayed);
+	}
+
+	[Fact]
+	public void RandomLevelFromLevelScreen()
+	{
+		Start();
+		string board = Run("screen LevelScreen", "send WidthInput OnNext", "send ComplexityInput OnNext", "send Generate OnClick", "wait 2", "show");
+		Assert.Contains("Analytics: Level / Generate / 4x3 (2)", board);
+		Assert.Equal(4, Battle.Instance.BattleWidth);
+		Assert.Equal(3, Battle.Instance.BattleHeight);
+		Assert.True(Battle.Instance.TargetStep > 0);
+	}
+
+	[Fact]
+	public void SettingsAreKeptAndApplied()
+	{
+		Start();
+		Run("screen Settings", "wait 0.1", "send Music OnClick", "send Sound OnPress true", "send Sound OnDrag -30,0");
+		Assert.Equal(0, PlayerPrefs.GetInt("music"));
+		Assert.Equal(0, PlayerPrefs.GetInt("sound"));
+		Start(true);
+		string settings = Run("screen Settings", "show");
+		Assert.Contains("Sound: off", settings);
+		Assert.Contains("Music: off", settings);
+		Assert.Contains("Ads: on", settings);
+		Assert.True(ASound.Current.MusicSource.mute);
+		Assert.DoesNotContain("Sound: PlayerMove", Open() + Swipe(1, 0));
+	}
+
+	[Fact]
+	public void LanguageIsChosenAndKept()
+	{
+		Start();
+		Run("screen Lang", "wait 0.1", "send Russian OnClick");
+		Assert.Equal("Russian", PlayerPrefs.GetString("Language"));
+		Start(true);
+		string lang = Run("screen Lang", "show");
+		Assert.Contains("English: off", lang);
+		Assert.Contains("Russian: on", lang);
+		Assert.Contains("Title: Этап 1", Run("screen StageScreen", "show"));
+	}
+
+	[Fact]
+	public void NotificationShowsAndFades()
+	{
+		Start();
+		Notification.Show("Saved");
+		Assert.Contains("Description: Saved", Run("wait 1", "show"));
+		Assert.Contains("windows: Notification", Run("wait 1", "show"));
+		Assert.DoesNotContain("windows", Run("wait 1", "show"));
+	}
 }

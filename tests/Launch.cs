@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -95,6 +97,18 @@ public static class Launch
 	public static GameData.Level Level(int width, int height, int start, int[] colors, int[] arrows = null, int reverseStart = -1)
 	{
 		return new GameData.Level { Width = width, Height = height, StartBox = start, Colors = colors, MoveBoxes = arrows ?? new int[0], Path = new int[0], ReversePath = new int[0], ReverseStartBox = reverseStart };
+	}
+
+	public static string StartService()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		string file = Path.GetTempFileName();
+		File.Copy(Path.Combine(System.AppContext.BaseDirectory, "levels.json"), file, true);
+		LevelService.Start(port, file);
+		return "http://127.0.0.1:" + port + "/";
 	}
 
 	public static string Play(GameData.Level level)

@@ -36,6 +36,19 @@ namespace UnityEngine
 						{
 							field.SetValue(copy, map[value]);
 						}
+						else if (value is IList)
+						{
+							// Lists and arrays are copied too, their items re-pointed like the fields.
+							IList list = value is Array ? (IList)((Array)value).Clone() : (IList)Activator.CreateInstance(value.GetType(), value);
+							for (int i = 0; i < list.Count; i++)
+							{
+								if (list[i] != null && map.ContainsKey(list[i]))
+								{
+									list[i] = map[list[i]];
+								}
+							}
+							field.SetValue(copy, list);
+						}
 					}
 				}
 			}

@@ -1,0 +1,54 @@
+using UnityEngine;
+using Xunit;
+using static Launch;
+
+public class ServiceTests
+{
+	[Fact]
+	public void StagesComeFromTheLevelService()
+	{
+		string url = StartService();
+		PlayerPrefs.DeleteAll();
+		PlayerPrefs.SetString("lp", "{\"1\":{\"Star\":1,\"Steps\":5,\"BestSteps\":0}}");
+		Start(true, url);
+		string map = Run("show") + Run("send Play OnClick", "show");
+		Assert.False(GameObject.Find("Lockscreen").activeSelf);
+		Assert.Contains("levels: 1* 2 4x", map);
+		GameData.Stage[] stages = GameData.Game.Stages;
+		Assert.Equal(new[] { 3, 2, 1 }, System.Array.ConvertAll(stages, stage => stage.Levels.Length));
+		Assert.Same(stages[1].Levels[0], stages[0].Levels[2].Next);
+		Assert.Equal(1001, stages[1].Levels[0].GlobalId);
+		Assert.Equal(6, EditorScreen.Levels.Count);
+	}
+
+	[Fact]
+	public void BuiltInStagesStayWithoutTheService()
+	{
+		Start();
+		string map = Run("send Play OnClick", "show");
+		Assert.False(GameObject.Find("Lockscreen").activeSelf);
+		Assert.Contains("levels: 1 2x 3x 4x 5x", map);
+		Assert.Equal(8, GameData.Game.Stages[0].Levels.Length);
+	}
+
+	[Fact]
+	public void SavedLevelIsServedBack()
+	{
+		string url = StartService();
+		Start(false, url);
+		LevelData level = new LevelData();
+		level.Width = 2;
+		level.Height = 1;
+		level.Colors = new[] { 3, 2 };
+		level.Path = new[] { 1 };
+		level.ReversePath = level.MoveBoxes = new int[0];
+		Run("screen GameScreen", "wait 2");
+		level.SaveLevel();
+		Run("wait 0.1");
+		Assert.Equal(106, level.Id);
+		Start(false, url);
+		LevelData served = EditorScreen.Levels.Find(item => item.Id == 106);
+		Assert.Equal(new[] { 3, 2 }, served.Colors);
+		Assert.Equal(2, served.Width);
+	}
+}
