@@ -24,7 +24,7 @@ public static class Program
 		{
 			string before = Summary();
 			Console.Write(Command(line));
-			if (Summary() != before) Console.WriteLine(Summary());
+			if (Summary() != before) Console.Write(Summary());
 		}
 		UnityEngine.Object.Destroy(root);
 		Time.Run(0);

@@ -51,15 +51,23 @@ public static class Launch
 	/// </summary>
 	public static string Run(params string[] commands)
 	{
+		return Capture(() =>
+		{
+			foreach (string command in commands)
+			{
+				Console.Write(Program.Command(command));
+			}
+		});
+	}
+
+	public static string Capture(Action action)
+	{
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();
 		Console.SetOut(output);
 		try
 		{
-			foreach (string command in commands)
-			{
-				output.Write(Program.Command(command));
-			}
+			action();
 		}
 		finally
 		{

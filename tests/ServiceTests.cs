@@ -18,6 +18,8 @@ public class ServiceTests
 		Assert.Equal(new[] { 3, 2, 1 }, System.Array.ConvertAll(stages, stage => stage.Levels.Length));
 		Assert.Same(stages[1].Levels[0], stages[0].Levels[2].Next);
 		Assert.Equal(1001, stages[1].Levels[0].GlobalId);
+		Assert.Equal(4, stages[0].Levels[2].Id);
+		Assert.Equal(102, ((LevelData)stages[0].Levels[2]).Id);
 		Assert.Equal(6, EditorScreen.Levels.Count);
 	}
 

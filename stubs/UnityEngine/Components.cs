@@ -7,15 +7,9 @@ namespace UnityEngine
 	{
 		public string clip;
 		public float length = 0.5f;
-		private string _playing;
 		private float _end;
 
 		public bool isPlaying { get { return Time.time < _end; } }
-
-		public bool IsPlaying(string name)
-		{
-			return isPlaying && _playing == name;
-		}
 
 		public bool Play()
 		{
@@ -27,7 +21,6 @@ namespace UnityEngine
 		/// </summary>
 		public bool Play(string name)
 		{
-			_playing = name;
 			_end = Time.time + length;
 			return true;
 		}

@@ -57,11 +57,6 @@ namespace UnityEngine
 			clone.SetActive(original.activeSelf);
 			return clone;
 		}
-
-		public override string ToString()
-		{
-			return name;
-		}
 	}
 
 	public sealed class GameObject : Object
