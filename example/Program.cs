@@ -14,6 +14,8 @@ public static class Program
 			if (args[i] == "--prefs") PlayerPrefs.Path = args[i + 1];
 			if (args[i] == "--service") LevelLoader.ServiceUrl = args[i + 1];
 			if (args[i] == "--seed") UnityEngine.Random.InitState(int.Parse(args[i + 1]));
+			if (args[i] == "--platform") Application.platform = Enum.Parse<RuntimePlatform>(args[i + 1]);
+			if (args[i] == "--language") Application.systemLanguage = Enum.Parse<SystemLanguage>(args[i + 1]);
 		}
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
@@ -88,15 +90,17 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The screen, open windows, visible labels, toggles and running animations; the level boxes of the
+	/// The screen, open windows, visible labels, toggles, running animations and buttons; the level boxes of the
 	/// stage map; and on the game screen the board, steps, target and undo charges.
 	/// </summary>
 	public static string Show()
 	{
 		StringBuilder text = new StringBuilder(Summary());
 		List<string> items = new List<string>();
-		Visit(UI.Instance.transform, items);
+		List<string> buttons = new List<string>();
+		Visit(UI.Instance.transform, items, buttons);
 		if (items.Count > 0) text.Append(string.Join("\n", items)).Append('\n');
+		if (buttons.Count > 0) text.Append("buttons: " + string.Join(", ", buttons)).Append('\n');
 		if (UI.Instance.CurrentScreen.name == "StageScreen")
 		{
 			List<Transform> boxes = new List<Transform>();
@@ -132,9 +136,10 @@ public static class Program
 		return text.ToString();
 	}
 
-	static void Visit(Transform t, List<string> items)
+	static void Visit(Transform t, List<string> items, List<string> buttons)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
+		if (t.GetComponent<UIButton>() != null && t.GetComponent<UILabel>() == null) buttons.Add(t.name);
 		UILabel label = t.GetComponent<UILabel>();
 		UIToggle toggle = t.GetComponent<UIToggle>();
 		Animation anim = t.GetComponent<Animation>();
@@ -143,7 +148,7 @@ public static class Program
 		if (anim != null && anim.isPlaying && t.GetComponent<Box>() == null) items.Add(t.name + ": animating");
 		for (int i = 0; i < t.childCount; i++)
 		{
-			Visit(t.GetChild(i), items);
+			Visit(t.GetChild(i), items, buttons);
 		}
 	}
 }

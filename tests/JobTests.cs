@@ -98,7 +98,9 @@ public class JobTests
 		Assert.Contains("Title: Stage 1", map);
 		Assert.Contains("Stars: 1", map);
 		Assert.Contains("levels: 1* 2o 3 4x 5x", map);
-		Assert.Contains("0_0: animating", Run("send StageScreen DragStars", "show"));
+		string stars = Run("wait 1", "send StageScreen DragStars", "show");
+		Assert.Contains("0_0: animating", stars);
+		Assert.DoesNotContain("0_1: animating", stars);
 		string locked = Run("send StageScreen OnPress true", "send StageScreen OnDrag -150,0", "wait 0.5", "show");
 		Assert.Contains("PopupStars: 1", locked);
 		Assert.Contains("PopupMaxStars: 25", locked);
