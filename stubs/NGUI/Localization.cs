@@ -27,7 +27,6 @@ public static class Localization
 
 	public static string language
 	{
-		get { return Rows[0][_column]; }
 		set { _column = System.Array.IndexOf(Rows[0], value); }
 	}
 
