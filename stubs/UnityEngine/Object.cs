@@ -27,7 +27,7 @@ namespace UnityEngine
 			GameObject clone = original.Clone(map);
 			foreach (object copy in map.Values)
 			{
-				if (copy is Component)
+				if (copy is Component && !(copy is Transform))
 				{
 					foreach (FieldInfo field in Frames.Fields(copy.GetType()))
 					{
@@ -107,18 +107,13 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component, new()
 		{
 			T c = new T();
-			Attach(c);
-			return c;
-		}
-
-		private void Attach(Component c)
-		{
 			c.gameObject = this;
 			Components.Add(c);
 			if (activeInHierarchy)
 			{
 				Frames.Wake(c);
 			}
+			return c;
 		}
 
 		/// <summary>
