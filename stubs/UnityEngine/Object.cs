@@ -232,8 +232,8 @@ namespace UnityEngine
 		internal IEnumerator Routine;
 		internal float Until;
 
-		// Runs the routine to its next yield; false once it has ended.
-		internal bool Step()
+		// Runs the routine to its next yield, or removes it once it has ended.
+		internal void Step()
 		{
 			if (Routine.Current is WWW)
 			{
@@ -242,11 +242,10 @@ namespace UnityEngine
 			if (!Routine.MoveNext())
 			{
 				Frames.Coroutines.Remove(this);
-				return false;
+				return;
 			}
 			WaitForSeconds wait = Routine.Current as WaitForSeconds;
 			Until = wait == null ? 0 : Time.time + wait.Seconds;
-			return true;
 		}
 	}
 
@@ -388,14 +387,19 @@ namespace UnityEngine
 			}
 		}
 
-		// Awake once, then OnEnable for an enabled behaviour.
-		internal static void Wake(Component c)
+		private static void AwakeOnce(Component c)
 		{
 			if (!c.Awoken)
 			{
 				c.Awoken = true;
 				Call(c, "Awake");
 			}
+		}
+
+		// Awake once, then OnEnable for an enabled behaviour.
+		internal static void Wake(Component c)
+		{
+			AwakeOnce(c);
 			Behaviour b = c as Behaviour;
 			if (b != null && b.enabled && !c.Enabled && c.gameObject.activeInHierarchy)
 			{
@@ -445,11 +449,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in go.Components.ToArray())
 			{
-				if (!c.Awoken)
-				{
-					c.Awoken = true;
-					Call(c, "Awake");
-				}
+				AwakeOnce(c);
 			}
 			foreach (Transform child in go.transform.Children.ToArray())
 			{
