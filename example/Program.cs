@@ -42,17 +42,14 @@ public static class Program
 		switch (words[0])
 		{
 			case "send":
-				GameObject go = GameObject.Find(words[1]);
-				if (go == null) return "no object " + words[1] + "\n";
-				go.SendMessage(words[2], words.Length > 3 ? Arg(words[3]) : null);
-				return "";
+				return Send(words[1], words[2], words.Length > 3 ? Arg(words[3]) : null);
 			case "screen":
 				UI.ShowScreen(words[1]);
+				Time.Run(0);
 				return "";
 			case "touch":
 				Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]));
-				GameObject.Find("Input").SendMessage("OnClick");
-				return "";
+				return Send("Input", "OnClick", null);
 			case "wait":
 				Time.Run(float.Parse(words[1]));
 				return "";
@@ -64,6 +61,22 @@ public static class Program
 				return Show();
 		}
 		return "unknown command: " + words[0] + "\n";
+	}
+
+	/// <summary>
+	/// NGUI's input messages reach only an object shown on screen; the game's public methods reach hidden ones too.
+	/// A frame runs after it, as one is drawn before the next tap.
+	/// </summary>
+	static string Send(string name, string message, object arg)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go == null || !go.activeInHierarchy && (message == "OnClick" || message == "OnPress" || message == "OnDrag"))
+		{
+			return "no object " + name + "\n";
+		}
+		go.SendMessage(message, arg);
+		Time.Run(0);
+		return "";
 	}
 
 	static object Arg(string word)
