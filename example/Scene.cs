@@ -249,7 +249,7 @@ public static class Scene
 			toggle.gameObject.AddComponent<UIPlaySound>().audioClip = sound.Clips[2];
 			toggle.gameObject.AddComponent<SwipeToggle>().Toggle = toggle;
 		}
-		Button("NoAds", settings.transform, settings.OnShowAdPopup);
+		Button("NoAds", settings.transform, settings.OnShowAdPopup).gameObject.AddComponent<PlatformControl>().Platform = RuntimePlatform.Android;
 		Button("Back", settings.transform, () => UI.ShowScreen("MainMenu"));
 
 		// Language
