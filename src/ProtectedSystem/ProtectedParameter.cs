@@ -5,7 +5,7 @@ namespace ProtectedSystem
 {
 	/// <summary>
 	/// An int kept between Min and Max and never held in plain form: in memory it is masked with a key
-	/// drawn for each instance, and its saved form is masked with a fixed key and signed with a checksum.
+	/// drawn for each instance, and its saved form is masked with a fixed key.
 	/// </summary>
 	public class ProtectedParameter : IProtectedPrefs
 	{
@@ -37,21 +37,12 @@ namespace ProtectedSystem
 
 		public string GetEncryptionValue()
 		{
-			int masked = Value ^ SAVE_KEY;
-			return Convert.ToBase64String(BitConverter.GetBytes((long)masked << 32 | (uint)(masked * 31 + 7)));
+			return Convert.ToBase64String(BitConverter.GetBytes(Value ^ SAVE_KEY));
 		}
 
-		/// <summary>
-		/// A saved form whose checksum does not match is refused, and the value stays as it was.
-		/// </summary>
 		public void SetEncryptionValue(string value)
 		{
-			long data = BitConverter.ToInt64(Convert.FromBase64String(value), 0);
-			int masked = (int)(data >> 32);
-			if ((uint)data == (uint)(masked * 31 + 7))
-			{
-				Value = masked ^ SAVE_KEY;
-			}
+			Value = BitConverter.ToInt32(Convert.FromBase64String(value), 0) ^ SAVE_KEY;
 		}
 
 		public void Load(string key)

@@ -160,7 +160,6 @@ namespace UnityEngine
 
 		public string error { get; private set; }
 		public string text { get; private set; }
-		public bool isDone { get { return _task.IsCompleted; } }
 
 		public WWW(string url, WWWForm form)
 		{
