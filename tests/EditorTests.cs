@@ -75,7 +75,8 @@ public class EditorTests
 	{
 		Start();
 		string board = Run("screen LevelScreen", "send ComplexityInput OnNext", "send ComplexityInput OnNext", "send Generate OnClick", "wait 2", "show");
-		Assert.Contains("R", board);
-		Assert.Matches("[><v^]", board.Substring(board.IndexOf("screen: GameScreen")));
+		string rows = string.Concat(Regex.Matches(board, @"(?m)^([ PR][0-3.][ >v<^] )+$").Select(m => m.Value));
+		Assert.Contains("R", rows);
+		Assert.Matches("[><v^]", rows);
 	}
 }

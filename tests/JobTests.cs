@@ -41,8 +41,8 @@ public class JobTests
 		Start(true);
 		Assert.Equal(3, PlayerPrefs.GetInt("gamestart"));
 		Assert.Equal(0, PlayerPrefs.GetInt("rate"));
-		Assert.True(Engine.ShowInterstitial());
-		Assert.Contains("windows: RateProposelWindow", Run("show"));
+		Open();
+		Assert.Contains("windows: RateProposelWindow", Solve() + Run("show"));
 		Run("send Later OnClick");
 		Assert.Equal(3, PlayerPrefs.GetInt("rate"));
 		Assert.DoesNotContain("windows", Run("show"));
@@ -85,7 +85,6 @@ public class JobTests
 		string popup = Run("screen Settings", "send NoAds OnClick", "show");
 		Assert.Contains("windows: FullProposelWindow", popup);
 		Assert.Contains("Open URL: market://details?id=bundle.full", Run("send Buy OnClick"));
-		Assert.Contains("Open URL: market://details?id=bundle.lite", Run("send Rate OnClick"));
 	}
 
 	[Fact]
@@ -164,9 +163,10 @@ public class JobTests
 	public void SettingsAreKeptAndApplied()
 	{
 		Start();
-		Run("screen Settings", "wait 0.1", "send Music OnClick", "send Sound OnPress true", "send Sound OnDrag -30,0");
-		Assert.Equal(0, PlayerPrefs.GetInt("music"));
-		Assert.Equal(0, PlayerPrefs.GetInt("sound"));
+		Run("screen Settings", "send Sound OnClick");
+		Assert.Equal(0, PlayerPrefs.GetInt("sound", 1));
+		Run("send Music OnPress true", "send Music OnDrag -30,0");
+		Assert.Equal(0, PlayerPrefs.GetInt("music", 1));
 		Start(true);
 		string settings = Run("screen Settings", "show");
 		Assert.Contains("Sound: off", settings);
@@ -180,7 +180,7 @@ public class JobTests
 	public void LanguageIsChosenAndKept()
 	{
 		Start();
-		Run("screen Lang", "wait 0.1", "send Russian OnClick");
+		Run("screen Lang", "send Russian OnClick");
 		Assert.Equal("Russian", PlayerPrefs.GetString("Language"));
 		Start(true);
 		string lang = Run("screen Lang", "show");

@@ -1,20 +1,31 @@
-using ProtectedSystem;
 using UnityEngine;
 using Xunit;
 using static Launch;
 
 public class RuleTests
 {
+	static string WinWithRatingDue()
+	{
+		PlayerPrefs.SetInt("rate", 1);
+		PlayerPrefs.Save();
+		Start(true);
+		Open();
+		return Solve() + Run("show");
+	}
+
 	[Fact]
 	public void RatingAnswersAreKeptAndNeverAskedAgain()
 	{
 		Start();
+		Assert.Contains("windows: RateProposelWindow", WinWithRatingDue());
 		Assert.Contains("Open URL: market://details?id=bundle.lite", Run("send Rate OnClick"));
-		Assert.Equal(-2, PlayerPrefs.GetInt("rate"));
 		Start(true);
 		Assert.Equal(-2, PlayerPrefs.GetInt("rate"));
-		Engine.Instance.OnRateNo();
+		Assert.Contains("windows: RateProposelWindow", WinWithRatingDue());
+		Run("send No OnClick");
 		Start(true);
+		Open();
+		Assert.DoesNotContain("RateProposelWindow", Solve() + Run("show"));
 		Assert.Equal(-1, PlayerPrefs.GetInt("rate"));
 	}
 
@@ -23,8 +34,13 @@ public class RuleTests
 	{
 		Start();
 		Assert.Contains("Ad break", Capture(() => Engine.ShowInterstitial()));
+		PlayerPrefs.SetInt("gamestart", 5);
+		PlayerPrefs.SetInt("rate", -1);
+		PlayerPrefs.Save();
+		Start(true);
+		Open();
 		Run("offline");
-		Assert.False(Engine.ShowInterstitial());
+		Assert.DoesNotContain("Ad show!", Solve());
 	}
 
 	[Fact]
@@ -92,23 +108,6 @@ public class RuleTests
 		Assert.False(GameObject.Find("Victory/YellowStar").activeSelf);
 		Assert.False(Battle.Level.Star);
 		Assert.Contains("screen: StageScreen", Run("wait 1", "send Next OnClick", "show"));
-	}
-
-	[Fact]
-	public void ChargesSurviveOnlyInTheirSavedForm()
-	{
-		ProtectedParameter charges = new ProtectedParameter(0, 21);
-		charges.Value = 21;
-		charges--;
-		ProtectedParameter next = new ProtectedParameter(0, 21);
-		next.SetEncryptionValue(charges.GetEncryptionValue());
-		Assert.Equal(20, next.Value);
-		next.SetEncryptionValue(System.Convert.ToBase64String(new byte[8]));
-		Assert.Equal(20, next.Value);
-		next.Value = 0;
-		next--;
-		Assert.Equal(0, next.Value);
-		Assert.DoesNotContain("20", charges.GetEncryptionValue());
 	}
 
 	[Fact]

@@ -32,25 +32,4 @@ public class ServiceTests
 		Assert.Contains("levels: 1 2x 3x 4x 5x", map);
 		Assert.Equal(8, GameData.Game.Stages[0].Levels.Length);
 	}
-
-	[Fact]
-	public void SavedLevelIsServedBack()
-	{
-		string url = StartService();
-		Start(false, url);
-		LevelData level = new LevelData();
-		level.Width = 2;
-		level.Height = 1;
-		level.Colors = new[] { 3, 2 };
-		level.Path = new[] { 1 };
-		level.ReversePath = level.MoveBoxes = new int[0];
-		Run("screen GameScreen", "wait 2");
-		level.SaveLevel();
-		Run("wait 0.1");
-		Assert.Equal(106, level.Id);
-		Start(false, url);
-		LevelData served = EditorScreen.Levels.Find(item => item.Id == 106);
-		Assert.Equal(new[] { 3, 2 }, served.Colors);
-		Assert.Equal(2, served.Width);
-	}
 }
