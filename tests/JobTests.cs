@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Launch;
@@ -104,10 +105,18 @@ public class JobTests
 		Assert.Contains("PopupStars: 1", locked);
 		Assert.Contains("PopupMaxStars: 25", locked);
 		Assert.DoesNotContain("levels: 1", locked);
+		Assert.Contains("no object 0_0", Run("send 0_0 OnClick"));
 		string soon = Run("send StageScreen OnPress true", "send StageScreen OnDrag -150,0", "wait 0.5", "show");
 		Assert.Contains("Title: Stage 3", soon);
 		Assert.Contains("SoonText: Soon", soon);
 		Assert.Equal(2, PlayerPrefs.GetInt("stage_index"));
+		PlayerPrefs.SetString("lp", "{" + string.Join(",", Enumerable.Range(1, 25).Select(id => "\"" + id + "\":{\"Star\":1,\"Steps\":9}")) + "}");
+		Start(true);
+		string open = Run("send Play OnClick", "send StageScreen OnPress true", "send StageScreen OnDrag 150,0", "wait 0.5", "show");
+		Assert.Contains("Title: Stage 2", open);
+		Assert.Contains("levels: 1 2x", open);
+		Run("send 0_0 OnClick", "wait 2");
+		Assert.Equal(1001, Battle.Level.GlobalId);
 	}
 
 	[Fact]

@@ -90,7 +90,7 @@ public static class Launch
 	}
 
 	/// <summary>
-	/// Walks the level's solution with swipes, then waits for the victory check.
+	/// Walks the level's solution with swipes, each once both pieces stand still, then waits for the victory check.
 	/// </summary>
 	public static string Solve()
 	{
@@ -98,6 +98,10 @@ public static class Launch
 		foreach (Box target in Battle.Instance.LevelPath.ToArray())
 		{
 			output += Swipe(target.x - Battle.Instance.Player.CurrentBox.x, target.y - Battle.Instance.Player.CurrentBox.y);
+			while (Battle.Instance.Player.IsMove || Battle.Instance.ReversePlayer.IsMove)
+			{
+				output += Run("wait 0.1");
+			}
 		}
 		return output + Run("wait 1");
 	}

@@ -101,7 +101,7 @@ public class RuleTests
 	public void LongWinGetsAWhiteStarAndStageEndGoesToTheMap()
 	{
 		Start();
-		Play(GameData.Game.Stages[0].Levels[7]);
+		Play(GameData.Game.Stages[0].Levels[24]);
 		Battle.Instance.TargetStep = 1;
 		string won = Solve() + Run("show");
 		Assert.Contains("screen: Victory", won);

@@ -30,6 +30,6 @@ public class ServiceTests
 		string map = Run("send Play OnClick", "show");
 		Assert.False(GameObject.Find("Lockscreen").activeSelf);
 		Assert.Contains("levels: 1 2x 3x 4x 5x", map);
-		Assert.Equal(8, GameData.Game.Stages[0].Levels.Length);
+		Assert.Equal(25, GameData.Game.Stages[0].Levels.Length);
 	}
 }
