@@ -77,8 +77,9 @@ public class LevelLoader : MonoBehaviour
 		List<GameData.Level> levelsInStage = new List<GameData.Level>();
 		
 		// Level folders are named "LEVEL 01" to "LEVEL 30" under their stage; a missing folder is
-		// skipped, but a folder with no level data ends the stage.
-		for(int j = 1; j <= 30; j++)
+		// skipped, but a folder with no level data ends the stage. A missing stage folder leaves the
+		// stage empty.
+		for(int j = 1; stage != null && j <= 30; j++)
 		{
 			EditorFolder levelFolder = GetFolder(folders, "LEVEL " + j.ToString("00"), stage.Id);
 			
@@ -120,13 +121,12 @@ public class LevelLoader : MonoBehaviour
 
 			if(i > 0)
 			{
-				// An empty stage is not linked; the previous stage's last level then keeps Next
-				// null.
-				if(stages[i].Levels.Length == 0)
+				// An empty stage is not linked, nor linked to; the previous stage's last level then
+				// keeps Next null.
+				if(stages[i].Levels.Length == 0 || stages[i - 1].Levels.Length == 0)
 					continue;
 				
-				// Chains the last level of the previous stage to this stage's first; an empty
-				// previous stage would index -1.
+				// Chains the last level of the previous stage to this stage's first.
 				stages[i - 1].Levels[stages[i - 1].Levels.Length - 1].Next = stages[i].Levels[0];
 			}
 		}

@@ -111,14 +111,18 @@ public static class Launch
 		return new GameData.Level { Width = width, Height = height, StartBox = start, Colors = colors, MoveBoxes = arrows ?? new int[0], Path = new int[0], ReversePath = new int[0], ReverseStartBox = reverseStart };
 	}
 
-	public static string StartService()
+	/// <summary>
+	/// Starts the level service on a free port with a copy of its data file, changed by edit if given.
+	/// </summary>
+	public static string StartService(Func<string, string> edit = null)
 	{
 		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
 		int port = ((IPEndPoint)free.LocalEndpoint).Port;
 		free.Stop();
 		string file = Path.GetTempFileName();
-		File.Copy(Path.Combine(System.AppContext.BaseDirectory, "levels.json"), file, true);
+		string data = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "levels.json"));
+		File.WriteAllText(file, edit == null ? data : edit(data));
 		LevelService.Start(port, file);
 		return "http://127.0.0.1:" + port + "/";
 	}

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 using static Launch;
@@ -21,6 +22,9 @@ public class ServiceTests
 		Assert.Equal(4, stages[0].Levels[2].Id);
 		Assert.Equal(102, ((LevelData)stages[0].Levels[2]).Id);
 		Assert.Equal(6, EditorScreen.Levels.Count);
+		Start(false, StartService(data => data.Replace("\"Stage 1\"", "\"Old\"")));
+		Assert.False(GameObject.Find("Lockscreen").activeSelf);
+		Assert.Equal(new[] { 0, 2, 1 }, System.Array.ConvertAll(GameData.Game.Stages, stage => stage.Levels.Length));
 	}
 
 	[Fact]
@@ -31,5 +35,17 @@ public class ServiceTests
 		Assert.False(GameObject.Find("Lockscreen").activeSelf);
 		Assert.Contains("levels: 1 2x 3x 4x 5x", map);
 		Assert.Equal(25, GameData.Game.Stages[0].Levels.Length);
+		string file = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Levels.txt");
+		string levels = File.ReadAllText(file);
+		File.WriteAllText(file, "{\"Stages\":[{\"Levels\":[]},{\"Levels\":[{\"Id\":1}]}]}");
+		try
+		{
+			GameData.Game.LoadLevels();
+		}
+		finally
+		{
+			File.WriteAllText(file, levels);
+		}
+		Assert.Equal(1001, GameData.Game.Stages[1].Levels[0].GlobalId);
 	}
 }

@@ -65,7 +65,7 @@ namespace GameData
 				}
 				// Chains the last level of each stage to the first of the next so Next runs
 				// through all stages; empty stages break the chain.
-				if (i > 0 && Stages[i].Levels.Length > 0)
+				if (i > 0 && Stages[i].Levels.Length > 0 && Stages[i-1].Levels.Length > 0)
 				{
 					Stages[i-1].Levels[Stages[i-1].Levels.Length - 1].Next = Stages[i].Levels[0];
 				}
