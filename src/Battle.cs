@@ -328,7 +328,7 @@ public class Battle : MonoBehaviour
 		IsPlayPath = true;
 		_pathIndex = 0;
 
-		_timeDelay = Battle.Animated + 0.25f;
+		_timeDelay = Time.time + 0.25f;
 		
 		if (LevelData.Selected == null && Level != null)
 		{
@@ -487,10 +487,12 @@ public class Battle : MonoBehaviour
 			{
 				Box box = Boxes[Random.Range(0, Boxes.Length)];
 				box.MoveBox = Random.Range(1, 5);
-				// An arrow that points off the grid or sits on either start tile is cleared and
+				// An arrow that points off the grid or onto another arrow, so that no two arrows
+				// push a piece round in a loop, or sits on either start tile is cleared and
 				// the slot retried via i--, so the loop can repeat indefinitely if no tile
 				// qualifies, for example on a one-tile board.
 				if (Battle.GetMoveBox(box) == null ||
+				    Battle.GetMoveBox(box).MoveBox != 0 ||
 				    Player.StartLevelBox == box ||
 				    ReversePlayer.StartLevelBox == box)
 				{
@@ -670,7 +672,7 @@ public class Battle : MonoBehaviour
 				}
 				else
 				{
-					target.UpdateCost(Get(ReversePlayer.CurrentBox.x + 1, ReversePlayer.CurrentBox.y),
+					ReversePlayer.CurrentBox.UpdateCost(Get(ReversePlayer.CurrentBox.x + 1, ReversePlayer.CurrentBox.y),
 					                  Get(ReversePlayer.CurrentBox.x - 1, ReversePlayer.CurrentBox.y),
 					                  Get(ReversePlayer.CurrentBox.x, ReversePlayer.CurrentBox.y + 1),
 					                  Get(ReversePlayer.CurrentBox.x, ReversePlayer.CurrentBox.y - 1)

@@ -166,6 +166,9 @@ public class JobTests
 		Assert.Equal(4, Battle.Instance.BattleWidth);
 		Assert.Equal(3, Battle.Instance.BattleHeight);
 		Assert.True(Battle.Instance.TargetStep > 0);
+		UnityEngine.Random.InitState(42);
+		Run("screen LevelScreen", "send WidthInput OnNext", "send Generate OnClick", "wait 2");
+		Assert.Equal(5, Battle.Instance.BattleWidth);
 	}
 
 	[Fact]
