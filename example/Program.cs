@@ -49,7 +49,8 @@ public static class Program
 				return "";
 			case "touch":
 				Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]));
-				return Send("Input", "OnClick", null);
+				string missing = Send("Input", "OnPress", true);
+				return missing != "" ? missing : Send("Input", "OnPress", false) + Send("Input", "OnClick", null);
 			case "wait":
 				Time.Run(float.Parse(words[1]));
 				return "";

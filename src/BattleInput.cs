@@ -14,6 +14,7 @@ public class BattleInput : MonoBehaviour
 	private Vector2 _deltaMove;
 	private float _freeze;
 	private bool _move;
+	private bool _closedOnRelease;
 
 	public void Awake()
 	{
@@ -26,10 +27,12 @@ public class BattleInput : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A new press clears the accumulated drag so each swipe is measured from its own start.
+	/// A new press clears the accumulated drag so each swipe is measured from its own start. A
+	/// release closes open editor controls, and the click that follows it opens none.
 	/// </summary>
 	public void OnPress(bool value)
 	{
+		_closedOnRelease = !value && EditorCursor.GetActive();
 		if (value)
 		{
 			_deltaMove.x = 0;
@@ -152,7 +155,7 @@ public class BattleInput : MonoBehaviour
 	public void OnClick()
 	{
 		if (!Battle.EditorMode) return;
-		if (EditorCursor.GetActive())
+		if (EditorCursor.GetActive() || _closedOnRelease)
 		{
 			HideEditorContols();
 			return;

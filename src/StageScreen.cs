@@ -199,6 +199,7 @@ public class StageScreen : BaseScreen
 	public void OnPress(bool value)
 	{
 		_startMove = value;
+		_deltaMove = 0;
 	}
 
 	public void OnDrag(Vector2 delta)
