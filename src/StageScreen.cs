@@ -133,16 +133,16 @@ public class StageScreen : BaseScreen
 		{
 			int starCount = GameData.Game.Stars;
 			// Each stage needs 25 stars per stage index, e.g. stage 3 (Index 2) needs 50.
-			open = starCount >= Index * 25; 
+			open = starCount >= Index * GameData.Game.UNLOCK_STAGE_STARS; 
 
 			if(!open)
 			{
 				PopupStars.text = starCount.ToString();
-				PopupMaxStars.text = (Index * 25).ToString();
+				PopupMaxStars.text = (Index * GameData.Game.UNLOCK_STAGE_STARS).ToString();
 				Popup.SetActive(true);
 
 				// Example: 30 stars toward 50 fills the bar to 0.6.
-				StarFill.fillAmount = (float)starCount / (float)(Index * 25);
+				StarFill.fillAmount = (float)starCount / (Index * GameData.Game.UNLOCK_STAGE_STARS);
 
 				// A locked stage shows only the popup and builds no level boxes.
 				return;

@@ -51,7 +51,7 @@ public class VictoryScreen : BaseScreen
 		{
 			// Goes back to the map when the next level is in another stage or that stage is still
 			// locked by stars.
-			if(GameData.Game.Stars < nextLevel.StageIndex * 25 || nextLevel.StageIndex != Battle.Level.StageIndex)
+			if(GameData.Game.Stars < nextLevel.StageIndex * GameData.Game.UNLOCK_STAGE_STARS || nextLevel.StageIndex != Battle.Level.StageIndex)
 				UI.ShowScreen("StageScreen");
 			else
 			{
