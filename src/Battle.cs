@@ -53,7 +53,7 @@ public class Battle : MonoBehaviour
 	{
 		Instance = this;
 
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         // The undo count is held in a ProtectedParameter and persisted under "ch"; a first run
         // starts with 21 charges.
@@ -239,7 +239,7 @@ public class Battle : MonoBehaviour
 		
 		if (LevelData.Selected == null && !IsPlayPath && Level != null)
 		{
-			GoogleAnalyticsV4.instance.LogEvent("Level", "Reset", "Level: " + Level.GlobalId, (long)Level.GlobalId);
+			GoogleAnalyticsV4.instance.LogEvent("Level", "Reset", "Level: " + Level.GlobalId, Level.GlobalId);
 		}
 		
 		ResetLevel();
@@ -295,7 +295,7 @@ public class Battle : MonoBehaviour
 		
 	    if (LevelData.Selected == null && !IsPlayPath && Level != null)
 		{
-			GoogleAnalyticsV4.instance.LogEvent("Level", "MoveBack", "Level: " + Level.GlobalId, (long)Level.GlobalId);
+			GoogleAnalyticsV4.instance.LogEvent("Level", "MoveBack", "Level: " + Level.GlobalId, Level.GlobalId);
 		}
 		
 		Player.MoveBack();
@@ -332,7 +332,7 @@ public class Battle : MonoBehaviour
 		
 		if (LevelData.Selected == null && Level != null)
 		{
-			GoogleAnalyticsV4.instance.LogEvent("Level", "Help", "Level: " + Level.GlobalId, (long)Level.GlobalId);
+			GoogleAnalyticsV4.instance.LogEvent("Level", "Help", "Level: " + Level.GlobalId, Level.GlobalId);
 		}
 	}
 
@@ -548,107 +548,103 @@ public class Battle : MonoBehaviour
 	/// </summary>
 	private void GenerateNextStep()
 	{
-		Box b1 = null;
-		Box b2 = null;
-		Box b3 = null;
-		Box b4 = null;
+		Box left = null;
+		Box right = null;
+		Box top = null;
+		Box bottom = null;
 		Box[] boxes = new Box[4];
 
-		int res = 0;
-		int ar = 0;
+		int count = 0;
+		int index = 0;
 
 		int nx = Player.CurrentBox.x;
 		int ny = Player.CurrentBox.y;
-		int dx = 0;
-		int dy = 0;
 
-		b1 = Get(nx - 1, ny);
-		b2 = Get(nx + 1, ny);
-		b3 = Get(nx, ny + 1);
-		b4 = Get(nx, ny - 1);
+		left = Get(nx - 1, ny);
+		right = Get(nx + 1, ny);
+		top = Get(nx, ny + 1);
+		bottom = Get(nx, ny - 1);
 
 		Box min = null;
-		res = 0;
-		ar = 0;
 
-		if (b1 == Player.LastBox)
+		if (left == Player.LastBox)
 		{
-			b1 = null;
+			left = null;
 		}
 
-		if (b2 == Player.LastBox)
+		if (right == Player.LastBox)
 		{
-			b2 = null;
+			right = null;
 		}
 
-		if (b3 == Player.LastBox)
+		if (top == Player.LastBox)
 		{
-			b3 = null;
+			top = null;
 		}
 
-		if (b4 == Player.LastBox)
+		if (bottom == Player.LastBox)
 		{
-			b4 = null;
+			bottom = null;
 		}
 
-		if (b1 != null)
+		if (left != null)
 		{
-			min = b1;
+			min = left;
 		}
 
-		if (b2 != null)
+		if (right != null)
 		{
-			if (min == null || min.Cost > b2.Cost)
+			if (min == null || min.Cost > right.Cost)
 			{
-				min = b2;
+				min = right;
 			}
 		}
 
-		if (b3 != null)
+		if (top != null)
 		{
-			if (min == null || min.Cost > b3.Cost)
+			if (min == null || min.Cost > top.Cost)
 			{
-				min = b3;
+				min = top;
 			}
 		}
 		
-		if (b4 != null)
+		if (bottom != null)
 		{
-			if (min == null || min.Cost > b4.Cost)
+			if (min == null || min.Cost > bottom.Cost)
 			{
-				min = b4;
+				min = bottom;
 			}
 		}
 		
-		// Collect every neighbour tied with the minimum cost; ar indexes the array and res counts
-		// entries, so Random.Range(0, res) picks only filled slots.
-		if (b1 != null && b1.Cost == min.Cost)
+		// Collect every neighbour tied with the minimum cost; index is the next free slot and count
+		// the number of entries, so Random.Range(0, count) picks only filled slots.
+		if (left != null && left.Cost == min.Cost)
 		{
-			boxes[ar++] = b1;
-			res++;
+			boxes[index++] = left;
+			count++;
 		}
 		
-		if (b2 != null && b2.Cost == min.Cost)
+		if (right != null && right.Cost == min.Cost)
 		{
-			boxes[ar++] = b2;
-			res++;
+			boxes[index++] = right;
+			count++;
 		}
 		
-		if (b3 != null && b3.Cost == min.Cost)
+		if (top != null && top.Cost == min.Cost)
 		{
-			boxes[ar++] = b3;
-			res++;
+			boxes[index++] = top;
+			count++;
 		}
 		
-		if (b4 != null && b4.Cost == min.Cost)
+		if (bottom != null && bottom.Cost == min.Cost)
 		{
-			boxes[ar] = b4;
-			res++;
+			boxes[index] = bottom;
+			count++;
 		}
 		
-		// When no neighbour is available res is 0, Random.Range(0, 0) returns 0 and boxes[0] is
+		// When no neighbour is available count is 0, Random.Range(0, 0) returns 0 and boxes[0] is
 		// null, so the null check below skips the move.
-		Box target = boxes[Random.Range(0, res)];
+		Box target = boxes[Random.Range(0, count)];
 
 		if (target != null && Player.GeneratorMove(target))
 		{
@@ -1126,7 +1122,7 @@ public class Battle : MonoBehaviour
 			
 			if (LevelData.Selected == null)
 			{
-				GoogleAnalyticsV4.instance.LogEvent("Level", "Victory", "Level: " + Battle.Level.GlobalId, (long)(int)(Time.time - _startLevelTime));
+				GoogleAnalyticsV4.instance.LogEvent("Level", "Victory", "Level: " + Battle.Level.GlobalId, (long)(Time.time - _startLevelTime));
 			}
 			
 			UI.ShowScreen("Victory");

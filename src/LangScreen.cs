@@ -45,7 +45,7 @@ public class LangScreen : BaseScreen
 		Debug.Log("Save lang: " + lng.name);
 		// The toggle object's name is stored as the language, so it must match a SystemLanguage
 		// name for Init to parse it.
-		PlayerPrefs.SetString("Language", lng.name.ToString());
+		PlayerPrefs.SetString("Language", lng.name);
 		PlayerPrefs.Save();
 		
 		Localization.language = lng.name;

@@ -81,7 +81,6 @@ namespace GameData
 				stages.Add(Stages[i].ToHashtable());
 			}
 			data.Add("Stages", stages);
-			string r = MiniJSON.jsonEncode(data);
 			return data;
 		}
 
@@ -192,7 +191,7 @@ namespace GameData
 			StartBox		= hash.ToInt("StartBox", 0);
 			Path			= hash["Path"].ToIntArray();
 			// Missing ReverseStartBox gives -1, meaning no reverse piece.
-			ReverseStartBox	= ((object)hash["ReverseStartBox"]).ToInt(-1);
+			ReverseStartBox	= hash["ReverseStartBox"].ToInt(-1);
 			ReversePath		= hash["ReversePath"].ToIntArray();
 			Colors			= hash["Colors"].ToIntArray();
 			MoveBoxes		= hash["MoveBoxes"].ToIntArray();
