@@ -120,10 +120,10 @@ public class Battle : MonoBehaviour
 		Vector2 ws = RootPanel.GetWindowSize();
 		// Fits the grid into the panel with 100 units horizontal and 700 vertical margin, using
 		// the tighter axis so tiles stay square.
-		float wx = Mathf.Min((ws.x - 100) / BattleWidth, (ws.y - 700) / BattleHeight);
+		float boxSize = Mathf.Min((ws.x - 100) / BattleWidth, (ws.y - 700) / BattleHeight);
 		transform.localScale = new Vector3(
-			wx / BoxWidth,
-			wx / BoxHeight);
+			boxSize / BoxWidth,
+			boxSize / BoxHeight);
 	}
 
 	public Box Get(int x, int y)
@@ -895,57 +895,57 @@ public class Battle : MonoBehaviour
 		// These flags stay true only while every scanned column is fully disabled; sx counts
 		// leading empty columns and ex excludes trailing ones, so the saved grid is cropped to its
 		// used bounds.
-		bool isNotEmpty = true;
+		bool isEmpty = true;
 		int sx = 0;
-		bool isNotEmptyEnd = true;
+		bool isEmptyEnd = true;
 		int ex = BattleWidth;
 		for (int i = 0; i < BattleWidth; i++)
 		{
 			for (int j = 0; j < BattleHeight; j++)
 			{
-				isNotEmpty &= Get(i, j).IsDisable;
-				isNotEmptyEnd &= Get(BattleWidth - 1 - i, j).IsDisable;
+				isEmpty &= Get(i, j).IsDisable;
+				isEmptyEnd &= Get(BattleWidth - 1 - i, j).IsDisable;
 			}
 			
-			if (isNotEmpty)
+			if (isEmpty)
 			{
 				sx++;
 			}
 			
-			if (isNotEmptyEnd)
+			if (isEmptyEnd)
 			{
 				ex--;
 			}
 			
-			if (!isNotEmpty && !isNotEmptyEnd)
+			if (!isEmpty && !isEmptyEnd)
 			{
 				break;
 			}
 		}
 		
-		bool isNotEmptyY = true;
+		bool isEmptyY = true;
 		int sy = 0;
-		bool isNotEmptyEndY = true;
+		bool isEmptyEndY = true;
 		int ey = BattleHeight;
 		for (int i = 0; i < BattleHeight; i++)
 		{
 			for (int j = 0; j < BattleWidth; j++)
 			{
-				isNotEmptyY &= Get(j, i).IsDisable;
-				isNotEmptyEndY &= Get(j, BattleHeight - 1 - i).IsDisable;
+				isEmptyY &= Get(j, i).IsDisable;
+				isEmptyEndY &= Get(j, BattleHeight - 1 - i).IsDisable;
 			}
 			
-			if (isNotEmptyY)
+			if (isEmptyY)
 			{
 				sy++;
 			}
 			
-			if (isNotEmptyEndY)
+			if (isEmptyEndY)
 			{
 				ey--;
 			}
 			
-			if (!isNotEmptyY && !isNotEmptyEndY)
+			if (!isEmptyY && !isEmptyEndY)
 			{
 				break;
 			}

@@ -41,7 +41,7 @@ public class BattleInput : MonoBehaviour
 		}
 		else if (EditorCursor.GetActive())
 		{
-			HideEditorContols();
+			HideEditorControls();
 		}
 	}
 
@@ -157,9 +157,9 @@ public class BattleInput : MonoBehaviour
 		if (!Battle.EditorMode) return;
 		if (EditorCursor.GetActive() || _closedOnRelease)
 		{
-			HideEditorContols();
+			HideEditorControls();
 			return;
-		};
+		}
 		Ray ray = UICamera.currentCamera.ScreenPointToRay(Input.mousePosition);
 		RaycastHit[] hits = Physics.RaycastAll(ray);
 		for(int i =0; i <hits.Length; i++)
@@ -192,7 +192,7 @@ public class BattleInput : MonoBehaviour
 		EditorControls.localPosition = pos;
 	}
 
-	private void HideEditorContols()
+	private void HideEditorControls()
 	{
 		EditorCursor.SetActive(false);
 		EditorControls.SetActive(false);
@@ -200,6 +200,6 @@ public class BattleInput : MonoBehaviour
 
 	private void OnDisable()
 	{
-		HideEditorContols();
+		HideEditorControls();
 	}
 }

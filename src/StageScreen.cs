@@ -26,9 +26,9 @@ public class StageScreen : BaseScreen
 
 	public int Index;
 
-	Vector3 _pos1;
-	Vector3 _pos2 = new Vector3(0, 0, 0);
-	Vector3 _pos3;
+	Vector3 _backgroundStart;
+	Vector3 _centre = new Vector3(0, 0, 0);
+	Vector3 _contentEnd;
 	float _time = 0;
 
 	public float MoveSence;
@@ -59,13 +59,13 @@ public class StageScreen : BaseScreen
 
 		// The incoming background starts one screen to the right while the current content leaves
 		// left; 1640 is the slide distance.
-		_pos1 = new Vector3(1640, 0, 0);
-		_pos3 = new Vector3(-1640, 0, 0);
+		_backgroundStart = new Vector3(1640, 0, 0);
+		_contentEnd = new Vector3(-1640, 0, 0);
 		_time = 0;
 
 		SupportBack.mainTexture = ResolutionSwitchController.LoadTexture(Stages[Index]);
 
-		MovedBackground.localPosition = _pos1;
+		MovedBackground.localPosition = _backgroundStart;
 		MovedBackground.SetActive(true);
 
 		Popup.SetActive(false);
@@ -78,13 +78,13 @@ public class StageScreen : BaseScreen
 
 		Index--;
 
-		_pos1 = new Vector3(-1640, 0, 0);
-		_pos3 = new Vector3(1640, 0, 0);
+		_backgroundStart = new Vector3(-1640, 0, 0);
+		_contentEnd = new Vector3(1640, 0, 0);
 		_time = 0;
 
 		SupportBack.mainTexture = ResolutionSwitchController.LoadTexture(Stages[Index]);
 		
-		MovedBackground.localPosition = _pos1;
+		MovedBackground.localPosition = _backgroundStart;
 		MovedBackground.SetActive(true);
 
 		Popup.SetActive(false);
@@ -101,7 +101,7 @@ public class StageScreen : BaseScreen
 			{
 				// Content snaps back to the centre and is rebuilt for the new Index once the slide
 				// ends.
-				MovedObjects.localPosition = _pos2;
+				MovedObjects.localPosition = _centre;
 				MovedBackground.SetActive(false);
 
 				MainBack.mainTexture = ResolutionSwitchController.LoadTexture(Stages[Index]);
@@ -110,8 +110,8 @@ public class StageScreen : BaseScreen
 			}
 			else
 			{
-				MovedBackground.localPosition = Vector3.Lerp(_pos1, _pos2, _time);
-				MovedObjects.localPosition = Vector3.Lerp(_pos2, _pos3, _time);
+				MovedBackground.localPosition = Vector3.Lerp(_backgroundStart, _centre, _time);
+				MovedObjects.localPosition = Vector3.Lerp(_centre, _contentEnd, _time);
 			}
 		}
 	}

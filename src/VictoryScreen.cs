@@ -16,12 +16,12 @@ public class VictoryScreen : BaseScreen
 		base.Show();
 
 		// A yellow star needs the level finished within TargetStep moves.
-		bool stepup = Battle.Instance.Player.Step <= Battle.Instance.TargetStep;
+		bool isStar = Battle.Instance.Player.Step <= Battle.Instance.TargetStep;
 
-		YellowStar.SetActive(stepup);
-		WhiteStar.SetActive(!stepup);
+		YellowStar.SetActive(isStar);
+		WhiteStar.SetActive(!isStar);
 
-		GameObject star = stepup ? YellowStar : WhiteStar;
+		GameObject star = isStar ? YellowStar : WhiteStar;
 
 		TweenScale scale = UITweener.Begin<TweenScale>(star, 0.5f);
 		// Starts the star from the tween's from-scale so it doesn't flash at full size.
