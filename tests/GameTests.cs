@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Launch;
 
-public class JobTests
+public class GameTests
 {
 	[Fact]
 	public void PlayLevelBySwipes()
